@@ -136,8 +136,8 @@ namespace RainbowTwistEffect
             props.Add(new Int32Property(PropertyNames.Amount1, 128, 0, 255));
             props.Add(new Int32Property(PropertyNames.Amount2, 128, 0, 255));
             props.Add(new Int32Property(PropertyNames.Amount3, 20, -1000, 1000));
-            // Each axis runs from -1 to 1, in fractions of the selection size, and 0,0 is the
-            // selection centre.
+            // Each axis runs from -1 to 1, in fractions of half the selection size, so -1 and 1 are
+            // the selection's edges and 0,0 is its centre.
             props.Add(new DoubleVectorProperty(PropertyNames.Amount4, Pair.Create(0.0, 0.0), Pair.Create(-1.0, -1.0), Pair.Create(1.0, 1.0)));
             props.Add(StaticListChoiceProperty.CreateForEnum(PropertyNames.Amount5, Amount5Options.Amount5Option1, false));
             return new PropertyCollection(props);
@@ -153,7 +153,7 @@ namespace RainbowTwistEffect
             Rectangle selection = EnvironmentParameters.GetSelection(EnvironmentParameters.SourceSurface.Bounds).GetBoundsInt();
             ImageResource imgThumb = ImageResource.FromImage(EnvironmentParameters.SourceSurface.CreateAliasedBitmap(selection));
             configUI.SetPropertyControlValue(PropertyNames.Amount4, ControlInfoPropertyNames.StaticImageUnderlay, imgThumb);
-            // The steps are in selection fractions: 0.05 is one twentieth of the width or height.
+            // The steps are in fractions of half the selection: 0.05 is one fortieth of the width or height.
             configUI.SetPropertyControlValue(PropertyNames.Amount4, ControlInfoPropertyNames.SliderSmallChangeX, 0.05);
             configUI.SetPropertyControlValue(PropertyNames.Amount4, ControlInfoPropertyNames.SliderLargeChangeX, 0.25);
             configUI.SetPropertyControlValue(PropertyNames.Amount4, ControlInfoPropertyNames.UpDownIncrementX, 0.01);
@@ -248,19 +248,20 @@ namespace RainbowTwistEffect
                 if (IsCancelRequested) return;
                 for (int x = rect.Left; x < rect.Right; ++x)
                 {
-                    // The pan value is a fraction of the selection size, so the centre is shifted
-                    // by up to one whole selection width or height. For example, with a selection
-                    // at ox = 50 that is sw = 200 wide, First = 0 and x = 150, nx = 150 - 100 - 50
-                    // = 0, which is the selection's middle. First = 0.5 moves the centre 100 px to
-                    // the right.
-                    int nx = ((int)(-Amount4.First * sw + x - (sw / 2))) - ox;
-                    int ny = ((int)(-Amount4.Second * sh + y - (sh / 2))) - oy;
+                    // The pan value is a fraction of half the selection size, so the centre is
+                    // shifted by up to half a selection width or height, onto its edge. For example,
+                    // with a selection at ox = 50 that is sw = 200 wide, First = 0 and x = 150, nx =
+                    // 150 - 100 - 50 = 0, which is the selection's middle. First = 0.5 moves the
+                    // centre 50 px to the right.
+                    int nx = ((int)(-Amount4.First * sw / 2 + x - (sw / 2))) - ox;
+                    int ny = ((int)(-Amount4.Second * sh / 2 + y - (sh / 2))) - oy;
                     // The source pixel is copied first, so a mode value outside 0..3 leaves the
                     // pixel unchanged.
                     dst[x, y] = src[x, y];
                     // Atan2 gives an angle in [-π, π]. The callee divides the distance by Amount3,
                     // so the phase grows by one radian every Amount3 pixels outward, and a
-                    // negative radius turns the twist the other way.
+                    // negative radius turns the twist the other way. A radius of 0 leaves the
+                    // distance unscaled, to avoid dividing by zero.
                     if (Amount5 == 0) dst[x, y] = FuncS((Math.Sqrt((nx * nx) + (ny * ny))), Math.Atan2(ny, nx));
                     else if (Amount5 == 1) dst[x, y] = FuncT((Math.Sqrt((nx * nx) + (ny * ny))), Math.Atan2(ny, nx));
                     else if (Amount5 == 2) dst[x, y] = FuncC((Math.Sqrt((nx * nx) + (ny * ny))), Math.Atan2(ny, nx));
@@ -275,7 +276,8 @@ namespace RainbowTwistEffect
         /// </summary>
         ColorBgra FuncG(double sqr, double t)
         {
-            sqr = sqr / Amount3;
+            if (Amount3 != 0)
+                sqr = sqr / Amount3;
             int b = (int)(Amount1 + Amount2 * (Math.Sin(sqr + t)));
             int c = (int)(Amount1 + Amount2 * (Math.Sin((Math.PI / 2) + sqr + t)));
             int a = (int)(Amount1 + Amount2 * (Math.Sin((Math.PI) + sqr + t)));
@@ -289,7 +291,8 @@ namespace RainbowTwistEffect
         /// </summary>
         ColorBgra FuncS(double r, double t)
         {
-            r = r / Amount3;
+            if (Amount3 != 0)
+                r = r / Amount3;
             int b = (int)(Amount1 + Amount2 * (Math.Sin(r + t)));
             int c = (int)(Amount1 + Amount2 * (Math.Sin((Math.PI / 2) + r + t)));
             int a = (int)(Amount1 + Amount2 * (Math.Sin((Math.PI) + r + t)));
@@ -302,7 +305,8 @@ namespace RainbowTwistEffect
         /// </summary>
         ColorBgra FuncC(double r, double t)
         {
-            r = r / Amount3;
+            if (Amount3 != 0)
+                r = r / Amount3;
             int b = (int)(Amount1 + Amount2 * (Math.Tan(r + t)));
             int a = (int)(Amount1 + Amount2 * (Math.Cos((Math.PI) + r + t)));
             int c = (int)(Amount1 + Amount2 * (Math.Sin((Math.PI / 2) + r + t)));
@@ -315,7 +319,8 @@ namespace RainbowTwistEffect
         /// </summary>
         ColorBgra FuncT(double r, double t)
         {
-            r = r / Amount3;
+            if (Amount3 != 0)
+                r = r / Amount3;
             int b = (int)(Amount1 + Amount2 * (Math.Tan(r + t)));
             int c = (int)(Amount1 + Amount2 * (Math.Tan((Math.PI / 2) + r + t)));
             int a = (int)(Amount1 + Amount2 * (Math.Tan((Math.PI) + r + t)));

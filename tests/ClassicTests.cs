@@ -27,10 +27,19 @@ namespace RainbowTwist.Tests
         [Fact]
         public void OriginMovesTheCentreOfTheSelectionAndOutsideIsLeftAlone()
         {
-            // Selection x 2..13, y 4..11: nx = (int)(-0.25 * 12 + x - 6) - 2 = x - 11, ny = (int)(0.25 * 8 + y - 4) - 4 = y - 6.
-            Surface dst = Picture.Render(Host.Load("RainbowTwistEffectPlugin"), new Rectangle(2, 4, 12, 8), "Amount4=0.25,-0.25");
+            // Selection x 2..13, y 4..11, centre (8, 8), moved by half its size times Origin:
+            // nx = (int)(-0.5 * 12 / 2 + x - 6) - 2 = x - 11, ny = (int)(0.5 * 8 / 2 + y - 4) - 4 = y - 6.
+            Surface dst = Picture.Render(Host.Load("RainbowTwistEffectPlugin"), new Rectangle(2, 4, 12, 8), "Amount4=0.5,-0.5");
             Assert.Equal(new[] { 128, 255, 128, 255 }, Picture.Bgra(dst[11, 6]));
             Assert.Equal(Picture.Bgra(Picture.Fill), Picture.Bgra(dst[1, 4]));
+        }
+
+        [Fact]
+        public void ZeroRadiusLeavesTheDistanceUnscaled()
+        {
+            // r = 1, t = 0: 128 + 128 sin 1 = 235.7, 128 + 128 cos 1 = 197.2, 128 - 128 sin 1 = 20.3.
+            Surface dst = Picture.Render(Host.Load("RainbowTwistEffectPlugin"), null, "Amount3=0");
+            Assert.Equal(new[] { 235, 197, 20, 255 }, Picture.Bgra(dst[11, 10]));
         }
 
         [Fact]
