@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Reflection;
-using AvAssembly = System.Reflection.Assembly;
 using PaintDotNet;
 using PaintDotNet.Effects;
 using PaintDotNet.PropertySystem;
@@ -217,7 +216,7 @@ namespace RainbowTwistEffect
         protected override void OnCustomizeConfigUIWindowProperties(PropertyCollection props)
         {
             props[ControlInfoPropertyNames.WindowHelpContentType].Value = WindowHelpContentType.PlainText;
-            Version effectVersion = AvAssembly.GetExecutingAssembly().GetName().Version;
+            Version effectVersion = Assembly.GetExecutingAssembly().GetName().Version;
             // All four version parts are written out, so a zero build or revision still shows.
             string effectVersionString = (" V" + effectVersion.Major + "." + effectVersion.Minor + "." + effectVersion.Build + "." + effectVersion.Revision + "\n\n" + StaticDescription + "\n");
             props[ControlInfoPropertyNames.WindowTitle].Value = StaticName;
