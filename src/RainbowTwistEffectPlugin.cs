@@ -60,13 +60,13 @@ namespace RainbowTwistEffect
         /// neutral names "French" and "Russian" match here, so a regional culture such as French
         /// (France) falls back to English.
         /// </summary>
-        public static string CICC = System.Globalization.CultureInfo.CurrentUICulture.EnglishName;
+        public static string UICultureEnglishName = System.Globalization.CultureInfo.CurrentUICulture.EnglishName;
         public static string StaticName
         {
             get
             {
-                if (CICC == "French") { return "Spirale arc-en-ciel"; }
-                if (CICC == "Russian") { return "Радужная спираль"; }
+                if (UICultureEnglishName == "French") { return "Spirale arc-en-ciel"; }
+                if (UICultureEnglishName == "Russian") { return "Радужная спираль"; }
                 else { return "Rainbow Twist"; }
             }
         }
@@ -89,8 +89,8 @@ namespace RainbowTwistEffect
         {
             get
             {
-                if (CICC == "French") { return "Copyright ©2017 par MelraRio\nTous droits réservés."; }
-                if (CICC == "Russian") { return "Copyright ©MelraRio, 2017\nВсе права защищены."; }
+                if (UICultureEnglishName == "French") { return "Copyright ©2017 par MelraRio\nTous droits réservés."; }
+                if (UICultureEnglishName == "Russian") { return "Copyright ©MelraRio, 2017\nВсе права защищены."; }
                 else { return "Copyright ©2017 by MelraRio\nAll rights reserved."; }
             }
         }
@@ -126,7 +126,7 @@ namespace RainbowTwistEffect
 
         /// <summary>
         /// The name and icon are resolved when the effect is constructed, using the language
-        /// captured in CICC.
+        /// captured in UICultureEnglishName.
         /// </summary>
         public RainbowTwistEffectPlugin() : base(StaticName, StaticIcon, SubmenuName, EffectFlags.Configurable) { }
         protected override PropertyCollection OnCreatePropertyCollection()
@@ -161,7 +161,7 @@ namespace RainbowTwistEffect
             configUI.SetPropertyControlValue(PropertyNames.Amount4, ControlInfoPropertyNames.UpDownIncrementY, 0.01);
             configUI.SetPropertyControlValue(PropertyNames.Amount4, ControlInfoPropertyNames.DecimalPlaces, 3);
 
-            if (CICC == "French")
+            if (UICultureEnglishName == "French")
             {
                 configUI.SetPropertyControlValue(PropertyNames.Amount1, ControlInfoPropertyNames.DisplayName, "Luminosité");
                 configUI.SetPropertyControlValue(PropertyNames.Amount2, ControlInfoPropertyNames.DisplayName, "Contrast");
@@ -173,7 +173,7 @@ namespace RainbowTwistEffect
                 Amount5Control.SetValueDisplayName(Amount5Options.Amount5Option3, "Bonbon acidulé");
                 Amount5Control.SetValueDisplayName(Amount5Options.Amount5Option4, "Gris");
             }
-            else if (CICC == "Russian")
+            else if (UICultureEnglishName == "Russian")
             {
                 configUI.SetPropertyControlValue(RainbowTwistEffectPlugin.PropertyNames.Amount1, ControlInfoPropertyNames.DisplayName, "Яркость");
                 configUI.SetPropertyControlValue(RainbowTwistEffectPlugin.PropertyNames.Amount2, ControlInfoPropertyNames.DisplayName, "Контрастность");

@@ -18,7 +18,7 @@ namespace RainbowTwistEffect
     {
         public static string StaticName 
         {
-            get { return (CICC == "French" ? "Spirale Arc-en-ciel" : "Rainbow Twist"); }
+            get { return (UICultureEnglishName == "French" ? "Spirale Arc-en-ciel" : "Rainbow Twist"); }
         }
 
         public static Bitmap StaticImage
@@ -45,7 +45,7 @@ namespace RainbowTwistEffect
         /// This is read once, when the type loads. Labels switch to French only when this English
         /// name is exactly "French".
         /// </summary>
-        public static string CICC = CultureInfo.CurrentUICulture.EnglishName;
+        public static string UICultureEnglishName = CultureInfo.CurrentUICulture.EnglishName;
 
         public enum PropertyNames
         {
@@ -98,7 +98,7 @@ namespace RainbowTwistEffect
             ControlInfo configUI = CreateDefaultConfigUI(props);
             ImageResource image = ImageResource.FromImage(RainbowTwistFx.OffsetImage);
 
-            if (CICC == "French")
+            if (UICultureEnglishName == "French")
             {
                 configUI.SetPropertyControlValue(PropertyNames.XFact, ControlInfoPropertyNames.DisplayName, "Facteur X");
                 configUI.SetPropertyControlValue(PropertyNames.YFact, ControlInfoPropertyNames.DisplayName, "Facteur Y");

@@ -57,8 +57,8 @@ namespace RainbowTwist.Tests
         [InlineData("Russian", "Яркость", "Цветовой режим", "Леденец")]
         public void DialogFollowsTheLanguage(string language, string brightness, string colourMode, string sweetCandy)
         {
-            string saved = RainbowTwistEffectPlugin.CICC;
-            RainbowTwistEffectPlugin.CICC = language;
+            string saved = RainbowTwistEffectPlugin.UICultureEnglishName;
+            RainbowTwistEffectPlugin.UICultureEnglishName = language;
             try
             {
                 var effect = Host.Load("RainbowTwistEffectPlugin");
@@ -72,7 +72,7 @@ namespace RainbowTwist.Tests
             }
             finally
             {
-                RainbowTwistEffectPlugin.CICC = saved;
+                RainbowTwistEffectPlugin.UICultureEnglishName = saved;
             }
         }
 

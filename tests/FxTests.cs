@@ -30,8 +30,8 @@ namespace RainbowTwist.Tests
         [InlineData("French", "Facteur X", "...VERT")]
         public void Dialog(string language, string xFactor, string green)
         {
-            string saved = RainbowTwistFx.CICC;
-            RainbowTwistFx.CICC = language;
+            string saved = RainbowTwistFx.UICultureEnglishName;
+            RainbowTwistFx.UICultureEnglishName = language;
             try
             {
                 var effect = Host.Load("RainbowTwistFx");
@@ -47,7 +47,7 @@ namespace RainbowTwist.Tests
             }
             finally
             {
-                RainbowTwistFx.CICC = saved;
+                RainbowTwistFx.UICultureEnglishName = saved;
             }
         }
     }
