@@ -218,8 +218,7 @@ namespace RainbowTwistEffect
             // Only the rectangles from startIndex to startIndex + length - 1 belong to this call.
             for (int i = startIndex; i < startIndex + length; ++i)
             {
-                Rectangle rect = rois[i];
-                RenderRI(DstArgs.Surface, SrcArgs.Surface, rect);
+                RenderRI(DstArgs.Surface, SrcArgs.Surface, rois[i]);
             }
         }
 
@@ -366,8 +365,8 @@ namespace RainbowTwistEffect
             {
                 for (int x = rect.Left; x < rect.Right; x++)
                 {
-                    double dx = vX * (double)x - cX;
-                    double dy = vY * (double)y - cY;
+                    double dx = vX * x - cX;
+                    double dy = vY * y - cY;
                     double r = Math.Sqrt(dx * dx + dy * dy);
                     // Atan2 jumps by 2*pi across the negative x axis. Func only uses t inside Sin
                     // together with r, so the jump leaves no visible seam.
